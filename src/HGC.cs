@@ -1,0 +1,78 @@
+using UnityEngine;
+
+/**
+ * Cute Forager Core file.
+ */
+public class HGC
+{
+	public enum TileType
+	{
+		TILE_EMPTY				= 0,
+		TILE_DEFAULT			= 1,
+		TILE_ONEWAY				= 2,
+		TILE_OBSTACLE			= 3,
+		TILE_LAVA				= 4,
+		TILE_LIGHTNING			= 5,
+		TILE_BACKGROUND_1		= 6,
+		TILE_BACKGROUND_2		= 7,
+		TILE_FOREGROUND_1		= 8,
+		TILE_FOREGROUND_2		= 9,
+		TILE_JUMPER				= 10,
+		TILE_WATER				= 11,
+		TILE_SPAWN_POINT		= 12,
+		TILE_DOOR_OPENED		= 13,
+		TILE_DOOR_LOCKED		= 14,
+		TILE_DOOR_EXIT			= 15,
+		TILE_CHATBOX			= 16,
+		TILE_EVENT				= 17,
+		TILE_ACCELERATOR_RIGHT	= 18,
+		TILE_ACCELERATOR_LEFT	= 19,
+		TILE_ACCELERATOR_UP		= 20,
+		TILE_ACCELERATOR_DOWN	= 21,
+		TILE_DECCELEATOR_RIGHT	= 22,
+		TILE_DECCELEATOR_LEFT	= 23,
+		TILE_DECCELEATOR_UP		= 24,
+		TILE_DECCELEATOR_DOWN	= 25,
+		TILE_STAIR_UPDOWN		= 26,
+		TILE_STAIR_LEFTRIGHT	= 27,
+		TILE_NOTE_DO			= 28,
+		TILE_NOTE_RE			= 29,
+		TILE_NOTE_MI			= 30,
+		TILE_NOTE_FA			= 31,
+		TILE_NOTE_SOL			= 32,
+		TILE_NOTE_LA			= 33,
+		TILE_NOTE_SI			= 34,
+		TILE_NOTE_DO_1			= 35,
+		TILE_NOTE_RE_1			= 36,
+		TILE_NOTE_MI_1			= 37,
+		TILE_NOTE_FA_1			= 38,
+		TILE_NOTE_SOL_1			= 39,
+		TILE_NOTE_LA_1			= 40,
+		TILE_NOTE_SI_1			= 41,
+		TILE_NOTE_DO_2			= 42,
+	}
+	
+	public const string RESOURCE_TILE_PATH						= "ScriptableObjects/TilePack";
+	
+	//PROJECT SPECIFIC CONSTANTS
+	public const string APP_ID									= "YOUR_APP_ID";   //Game Center App ID
+	public const string APP_PACKAGE_NAME						= "com.example.cuteforager";   //App Package Name from Android
+	//ANDROID ONLY - ACHIEVEMENT CONSTANTS
+	public const string ACV_FRESH_MUNCHIES						= "YOUR_ACHIEVEMENT_ID_1";		//COMPLETE TUTORIAL LEVEL
+	public const string ACV_IN_TRAINING							= "YOUR_ACHIEVEMENT_ID_2";		//COMPLETE LEVEL 1-5
+	public const string ACV_ROOKIE								= "YOUR_ACHIEVEMENT_ID_3";		//COMPLETE LEVEL 1-10
+	public const string ACV_ROOKIER								= "YOUR_ACHIEVEMENT_ID_4";		//COMPLETE LEVEL 1-15
+	public const string ACV_ADVANCE								= "YOUR_ACHIEVEMENT_ID_5";		//COMPLETE LEVEL 2-20
+	public const string ACV_INTERMEDIATE						= "YOUR_ACHIEVEMENT_ID_6";		//COMPLETE LEVEL 3-15
+	public const string ACV_CHAMPION							= "YOUR_ACHIEVEMENT_ID_7";		//COMPLETE LEVEL 4-15
+	public const string ACV_PIECE_OF_CAKE						= "YOUR_ACHIEVEMENT_ID_7";		//COMPLETE LEVEL 5-20
+	public const string ACV_MASTER								= "YOUR_ACHIEVEMENT_ID_7";		//COMPLETE LEVEL 5-25
+	public const string ACV_EXPERT								= "YOUR_ACHIEVEMENT_ID_7";		//COMPLETE LEVEL 5-30
+	public const string ACV_NICE								= "YOUR_ACHIEVEMENT_ID_8";		//TOTAL LEVEL COMPLETE 25
+	public const string ACV_SUPER_NICE							= "YOUR_ACHIEVEMENT_ID_9";		//TOTAL LEVEL COMPLETE 50
+	public const string ACV_AWESOME								= "YOUR_ACHIEVEMENT_ID_10";		//TOTAL LEVEL COMPLETE 75
+	public const string ACV_CUTE_COLLECTOR						= "YOUR_ACHIEVEMENT_ID_11";		//COLLECT 200 FOODS
+	public const string ACV_LEVEL_CREATOR						= "YOUR_ACHIEVEMENT_ID_12";		//CREATE A CUSTOM LEVEL
+	//ANDROID ONLY - LEADERBOAD CONSTANTS
+	public const string LEADERBOARD_CHAPTER_LEVEL_COMPLETE		= "YOUR_LEADERBOARD_ID";		//NO. OF LEVELS COMPLETE
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BelviriaButton : BelviriaMonoBehaviour
+{
+	public Text text;
+
+	public void SetText(string value)
+	{
+		text.text = value;
+	}
+}

@@ -1,0 +1,9 @@
+public enum IsoDirection
+{
+	North,
+	East,
+	South,
+	West,
+	Up,
+	Down
+}

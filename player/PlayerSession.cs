@@ -66,7 +66,7 @@ public class PlayerSession
 
 	public void Command(string line)
 	{
-		string[] words = line.Split('#')[0].Trim().Split(' ', 2);
+		string[] words = System.Text.RegularExpressions.Regex.Replace(line, @"(^|\s)#.*", "").Trim().Split(' ', 2);
 		if (Ended || words[0] == "")
 		{
 			return;
@@ -226,7 +226,8 @@ public class PlayerSession
 				}
 				else if (c is Image image && image.enabled && (image.sprite != null || image.color != Color.white))
 				{
-					shown.Add("image " + (image.sprite != null ? image.sprite.name : "") + Colour(image.color) + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : ""));
+					shown.Add("image " + (image.sprite != null ? image.sprite.name : "") + Colour(image.color) + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "")
+						+ (image.material.GetTextureOffset("_MainTex") != Vector2.zero ? " offset " + image.material.GetTextureOffset("_MainTex") : ""));
 				}
 				else if (c is SpriteRenderer sprite && sprite.enabled && sprite.sprite != null)
 				{

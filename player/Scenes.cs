@@ -42,6 +42,8 @@ static class Scenes
 			{
 				FillTree(prefab.gameObject);
 			}
+			level.lockImage.sprite = new Sprite("lock");
+			level.finishedImage.sprite = new Sprite("finished");
 		}, true);
 
 		Add<BelviriaRootController>("RootController", null);
@@ -60,6 +62,8 @@ static class Scenes
 		transition.loadingBG = Add<Image>("loadingBG", transition.loadingGO.transform);
 		transition.loadingBar = Add<Image>("loadingBar", transition.loadingGO.transform);
 		transition.loadingBar.fillAmount = 0;
+		transition.loadingBG.sprite = new Sprite("loadingBG");
+		transition.loadingBar.sprite = new Sprite("loadingBar");
 		Add<BelviriaSceneCover>("SceneCover", canvas);
 		BelviriaDialogController dialog = Add<BelviriaDialogController>("DialogController", canvas);
 		dialog.showOverlay = true;

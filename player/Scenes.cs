@@ -46,7 +46,7 @@ static class Scenes
 			level.finishedImage.sprite = new Sprite("finished");
 		}, true);
 
-		Add<BelviriaRootController>("RootController", null);
+		Add<BelviriaRootController>("RootController", null).useAsyncLoading = Environment.GetEnvironmentVariable("GAME_ASYNC_LOADING") == "1";
 		Add<BelviriaUserData>("UserData", null);
 		Add<BelviriaMysqlConnector>("MysqlConnector", null);
 		Go("Services", null, true, typeof(BelviriaServiceFB), typeof(BelviriaServiceCenter), typeof(BelviriaServiceBilling), typeof(BelviriaServiceVideoAds),
@@ -64,7 +64,7 @@ static class Scenes
 		transition.loadingBar.fillAmount = 0;
 		transition.loadingBG.sprite = new Sprite("loadingBG");
 		transition.loadingBar.sprite = new Sprite("loadingBar");
-		Add<BelviriaSceneCover>("SceneCover", canvas);
+		Add<BelviriaSceneCover>("SceneCover", canvas).coverImage = Add<Image>("cover", canvas);
 		BelviriaDialogController dialog = Add<BelviriaDialogController>("DialogController", canvas);
 		dialog.showOverlay = true;
 		dialog.okButton = Btn("okButton", dialog.transform);

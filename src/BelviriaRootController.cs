@@ -70,6 +70,29 @@ public class BelviriaRootController : BelviriaMonoBehaviour
         // Sets DOTween with recycling and safe mode off, logging errors only.
         DOTween.Init(false, false, LogBehaviour.ErrorsOnly);
     }
+
+    private void Update()
+    {
+        // Counts the delay before a waiting load, and the hold after the loading bar completes.
+        if (waitingMode)
+        {
+            beforeTransitionElapsed += Time.deltaTime;
+            if (beforeTransitionElapsed >= beforeTransitionDelay)
+            {
+                LoadSceneFromTransitionDelay();
+            }
+        }
+
+        if (IsCheckLoadingBarComplete)
+        {
+            completeLoadBarElapsed += Time.deltaTime;
+            if (completeLoadBarElapsed >= completeLoadBarDelay)
+            {
+                IsCheckLoadingBarComplete = false;
+                FinishLoading();
+            }
+        }
+    }
     #endregion
 
     #region Loading Functions
@@ -147,8 +170,8 @@ public class BelviriaRootController : BelviriaMonoBehaviour
         // Frees assets nothing references before the next scene loads.
         Resources.UnloadUnusedAssets();
 
-        // A zero delay loads at once. Otherwise this only sets waitingMode, and
-        // LoadSceneFromTransitionDelay must start the load.
+        // A zero delay loads at once. Otherwise this only sets waitingMode, and Update starts the
+        // load through LoadSceneFromTransitionDelay once the delay has passed.
         if (beforeTransitionDelay == 0)
         {
             waitingMode = false;

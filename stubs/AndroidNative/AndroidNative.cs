@@ -104,7 +104,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 
 	public void loadStore()
 	{
-		ActionBillingSetupFinished(new BillingResult { isSuccess = true, message = "store connected" });
+		Later(() => ActionBillingSetupFinished(new BillingResult { isSuccess = true, message = "store connected" }));
 	}
 
 	/// <summary>Makes the next purchase paid. Only a test calls this.</summary>
@@ -121,12 +121,29 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 		{
 			inventory.purchases.Add(sku);
 		}
-		ActionProductPurchased(new BillingResult { isSuccess = paid, message = paid ? "paid" : "user canceled", purchase = new GooglePurchaseTemplate { SKU = sku } });
+		Later(() => ActionProductPurchased(new BillingResult { isSuccess = paid, message = paid ? "paid" : "user canceled", purchase = new GooglePurchaseTemplate { SKU = sku } }));
+	}
+
+	/// <summary>The store answers on a later frame, as the plug-in does.</summary>
+	static void Later(Action answer)
+	{
+		new GameObject("StoreAnswer").AddComponent<StoreAnswer>().answer = answer;
 	}
 
 	public void consume(string sku)
 	{
 		bool owned = inventory.purchases.Remove(sku);
 		ActionProductConsumed(new BillingResult { isSuccess = owned, message = owned ? "consumed" : "not owned", purchase = new GooglePurchaseTemplate { SKU = sku } });
+	}
+}
+
+class StoreAnswer : MonoBehaviour
+{
+	public Action answer;
+
+	void Update()
+	{
+		Destroy(gameObject);
+		answer();
 	}
 }

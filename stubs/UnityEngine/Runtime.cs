@@ -388,13 +388,14 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A real HTTP request. It is made when the object is made and is done at once, so the
-	/// coroutine that yields it goes on the next frame.</summary>
+	/// <summary>A real HTTP request. It is made when the object is made; the coroutine that yields it
+	/// goes on the next frame.</summary>
 	public class WWW : CustomYieldInstruction
 	{
 		static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 		public string text = string.Empty;
 		public string error;
+		int frame = Time.frameCount;
 
 		public WWW(string url, WWWForm form = null)
 		{
@@ -415,14 +416,9 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone
-		{
-			get { return true; }
-		}
-
 		public override bool keepWaiting
 		{
-			get { return false; }
+			get { return Time.frameCount == frame; }
 		}
 	}
 }

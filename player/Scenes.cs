@@ -64,7 +64,9 @@ static class Scenes
 		transition.loadingBar.fillAmount = 0;
 		transition.loadingBG.sprite = new Sprite("loadingBG");
 		transition.loadingBar.sprite = new Sprite("loadingBar");
-		Add<BelviriaSceneCover>("SceneCover", canvas).coverImage = Add<Image>("cover", canvas);
+		BelviriaSceneCover cover = Add<BelviriaSceneCover>("SceneCover", canvas);
+		cover.coverImage = Add<Image>("cover", cover.transform);
+		cover.coverImage.sprite = new Sprite("cover");
 		BelviriaDialogController dialog = Add<BelviriaDialogController>("DialogController", canvas);
 		dialog.showOverlay = true;
 		dialog.okButton = Btn("okButton", dialog.transform);

@@ -3,6 +3,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
 using System.Reflection;
 using System.Runtime.Loader;
 using GameServer;
@@ -17,6 +19,7 @@ public class GameRun : IDisposable
 	StringWriter output = new StringWriter();
 	object session;
 	public BelviriaGameServer Server;
+	int port;
 	public string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid());
 
 	/// <summary>appVersion null: no server is running.</summary>
@@ -27,7 +30,7 @@ public class GameRun : IDisposable
 		{
 			File.WriteAllText(Path.Combine(Data, "PlayerPrefs.json"), prefs);
 		}
-		int port = 1;
+		port = 1;
 		if (appVersion != null)
 		{
 			Server = new BelviriaGameServer(appVersion, forceUpdate, null);
@@ -35,6 +38,7 @@ public class GameRun : IDisposable
 		}
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
+		Environment.SetEnvironmentVariable("GAME_DEVICE_ID", "test-device");
 		Type player = context.LoadFromAssemblyPath(Path.Combine(dir, "Player.dll")).GetType("PlayerSession");
 		session = Activator.CreateInstance(player, scene, output);
 	}
@@ -51,6 +55,18 @@ public class GameRun : IDisposable
 		string printed = output.GetStringBuilder().ToString(from, output.GetStringBuilder().Length - from);
 		Assert.DoesNotContain("error:", printed);
 		return printed;
+	}
+
+	/// <summary>Posts a form to the game server, as another player's game would.</summary>
+	public void Post(string form)
+	{
+		using HttpClient client = new HttpClient();
+		client.PostAsync("http://127.0.0.1:" + port + "/", new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.EnsureSuccessStatusCode();
+	}
+
+	public string Prefs
+	{
+		get { return File.ReadAllText(Path.Combine(Data, "PlayerPrefs.json")); }
 	}
 
 	public bool Ended

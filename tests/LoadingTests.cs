@@ -16,7 +16,7 @@ public class LoadingTests
 		Assert.Contains("SceneCover/cover = image cover #FFFFFF", shown);
 		Assert.DoesNotContain("SceneCover/cover", game.Run("wait 0.3\nlook"));
 
-		game.Run("call BelviriaRootController.LoadScene MainMenu 0 false false true false\nwait 1");
+		game.Run("call BelviriaRootController.LoadScene MainMenu 0 false true true false\nwait 1");
 		Assert.Contains("SceneCover/cover = image cover\n", game.Run("look BelviriaSceneCover"));
 		Assert.DoesNotContain("SceneCover/cover", game.Run("call BelviriaRootController.FadeOutLoading\nwait 0.3\nlook"));
 	}

@@ -13,7 +13,7 @@ namespace DG.Tweening
 
 	public enum Ease
 	{
-		Unset, Linear, InQuad, OutQuad, InOutQuad, InBack, OutBack, OutBounce, OutElastic
+		Unset, Linear, OutQuad, InBack, OutBack, OutBounce, OutElastic
 	}
 
 	public enum LogBehaviour
@@ -58,8 +58,6 @@ namespace DG.Tweening
 			switch (ease)
 			{
 				case Ease.Linear: return t;
-				case Ease.InQuad: return t * t;
-				case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
 				case Ease.InBack: return c3 * t * t * t - overshoot * t * t;
 				case Ease.OutBack: return 1f + c3 * (t - 1f) * (t - 1f) * (t - 1f) + overshoot * (t - 1f) * (t - 1f);
 				case Ease.OutBounce: return Bounce(t);
@@ -117,20 +115,9 @@ namespace DG.Tweening
 
 		public Sequence Append(Tween t)
 		{
-			return Insert(end, t);
-		}
-
-		public Sequence Insert(float atPosition, Tween t)
-		{
 			t.nested = true;
-			steps.Add(new KeyValuePair<float, Tween>(atPosition, t));
-			end = Math.Max(end, atPosition + t.Length);
-			return this;
-		}
-
-		public Sequence AppendInterval(float interval)
-		{
-			end += interval;
+			steps.Add(new KeyValuePair<float, Tween>(end, t));
+			end += t.Length;
 			return this;
 		}
 
@@ -139,12 +126,6 @@ namespace DG.Tweening
 			steps = steps.Select(s => new KeyValuePair<float, Tween>(s.Key + interval, s.Value)).ToList();
 			end += interval;
 			return this;
-		}
-
-		public Sequence AppendCallback(TweenCallback callback)
-		{
-			Tween call = new Tween { begin = () => t => { } , onComplete = callback };
-			return Append(call);
 		}
 
 		internal override bool Goto(float time)
@@ -319,11 +300,6 @@ namespace DG.Tweening
 		public static Tweener DOMove(this Transform t, Vector3 to, float duration)
 		{
 			return Vector(t, duration, () => t.position, v => t.position = v, f => to);
-		}
-
-		public static Tweener DOLocalMove(this Transform t, Vector3 to, float duration)
-		{
-			return Vector(t, duration, () => t.localPosition, v => t.localPosition = v, f => to);
 		}
 
 		public static Tweener DOLocalMoveY(this Transform t, float to, float duration)

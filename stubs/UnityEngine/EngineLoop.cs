@@ -150,7 +150,7 @@ namespace UnityEngine
 		public static void Send(Component target, string message, params object[] args)
 		{
 			MethodInfo m = Method(target.GetType(), message);
-			if (m == null || m.DeclaringType.Namespace == "UnityEngine" && message == "Reset")
+			if (m == null)
 			{
 				return;
 			}

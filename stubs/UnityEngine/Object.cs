@@ -90,11 +90,6 @@ namespace UnityEngine
 		{
 			return (T)EngineLoop.Clone(original, parent);
 		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)EngineLoop.FindAll(typeof(T), false).FirstOrDefault();
-		}
 	}
 
 	public class GameObject : Object
@@ -263,11 +258,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return enabledFlag && go.activeInHierarchy; }
-		}
 	}
 
 	public class YieldInstruction
@@ -346,30 +336,10 @@ namespace UnityEngine
 			}
 			return co;
 		}
-
-		public void StopAllCoroutines()
-		{
-			coroutines.Clear();
-		}
-
-		public void StopCoroutine(Coroutine co)
-		{
-			coroutines.Remove(co);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
-		}
-
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			return (ScriptableObject)Activator.CreateInstance(type, true);
@@ -393,14 +363,6 @@ namespace UnityEngine
 	public class TooltipAttribute : Attribute
 	{
 		public TooltipAttribute(string tooltip)
-		{
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class RangeAttribute : Attribute
-	{
-		public RangeAttribute(float min, float max)
 		{
 		}
 	}

@@ -13,13 +13,8 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime = 0.02f;
-		public static float fixedDeltaTime = 0.02f;
 		public static float time;
-		public static float timeScale = 1f;
 		public static int frameCount;
-
-		public static float unscaledDeltaTime { get { return deltaTime; } }
-		public static float realtimeSinceStartup { get { return time; } }
 
 		internal static void Advance()
 		{
@@ -30,8 +25,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Escape, Space, Return, Backspace, Tab, LeftArrow, RightArrow, UpArrow, DownArrow,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Mouse0, Mouse1
+		None, Escape, Space, Return, Backspace, LeftArrow, RightArrow, UpArrow, DownArrow, Mouse0, Mouse1
 	}
 
 	public static class Input
@@ -57,12 +51,9 @@ namespace UnityEngine
 			up.Clear();
 		}
 
-		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 	}
 
 	public static class Screen
@@ -71,17 +62,8 @@ namespace UnityEngine
 		public static int height = 1280;
 	}
 
-	public enum RuntimePlatform
-	{
-		Android, IPhonePlayer, LinuxPlayer
-	}
-
 	public static class Application
 	{
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isPlaying { get { return true; } }
-		public static string persistentDataPath { get { return EngineLoop.DataFolder; } }
-
 		public static void LoadLevel(string name)
 		{
 			EngineLoop.pendingScene = name;
@@ -124,8 +106,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { EngineLoop.Out.WriteLine(message); }
-		public static void LogWarning(object message) { EngineLoop.Out.WriteLine("warning: " + message); }
-		public static void LogError(object message) { EngineLoop.Out.WriteLine("log error: " + message); }
 	}
 
 	public static class GUILayout
@@ -140,8 +120,6 @@ namespace UnityEngine
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
-		public Color backgroundColor = Color.black;
-		public float depth;
 
 		public static Camera main
 		{
@@ -246,8 +224,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, value); }
@@ -321,7 +297,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
 	}
 
 	public static class Resources

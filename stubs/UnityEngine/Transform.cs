@@ -26,24 +26,9 @@ namespace UnityEngine
 			get { return parentTransform == null ? this : parentTransform.root; }
 		}
 
-		public int childCount
-		{
-			get { return children.Count; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return children.ToList().GetEnumerator();
-		}
-
-		public Transform Find(string childName)
-		{
-			return children.FirstOrDefault(c => c.name == childName);
 		}
 
 		public Vector3 position
@@ -62,17 +47,6 @@ namespace UnityEngine
 		{
 			get { return Quaternion.Euler(localEulerAngles); }
 			set { localEulerAngles = value.eulerAngles; }
-		}
-
-		public Quaternion localRotation
-		{
-			get { return rotation; }
-			set { rotation = value; }
-		}
-
-		public Vector3 lossyScale
-		{
-			get { return localScale; }
 		}
 
 		public void SetParent(Transform p, bool worldPositionStays = true)
@@ -94,35 +68,10 @@ namespace UnityEngine
 			}
 			EngineLoop.Refresh(gameObject, before);
 		}
-
-		public void SetAsLastSibling()
-		{
-			if (parentTransform != null)
-			{
-				parentTransform.children.Remove(this);
-				parentTransform.children.Add(this);
-			}
-		}
-
-		public void SetAsFirstSibling()
-		{
-			if (parentTransform != null)
-			{
-				parentTransform.children.Remove(this);
-				parentTransform.children.Insert(0, this);
-			}
-		}
-
-		public int GetSiblingIndex()
-		{
-			return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-		}
 	}
 
 	public class RectTransform : Transform
 	{
-		public Vector2 sizeDelta = new Vector2(100, 100);
-
 		public Vector2 anchoredPosition
 		{
 			get { return localPosition; }

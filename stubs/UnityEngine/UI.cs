@@ -9,10 +9,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop;
-		public bool mute;
 		public bool isPlaying;
-		public AudioClip lastOneShot;
 
 		public void Play()
 		{
@@ -26,7 +23,6 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip oneShot)
 		{
-			lastOneShot = oneShot;
 		}
 	}
 }
@@ -55,7 +51,6 @@ namespace UnityEngine.UI
 	public class Graphic : Behaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 		Material ownMaterial;
 
 		public Material material
@@ -109,21 +104,11 @@ namespace UnityEngine.UI
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 
 	public class ScrollRect : Behaviour
 	{
-		public RectTransform content;
 		public Vector2 normalizedPosition;
-		public Vector2 velocity;
-
-		public float horizontalNormalizedPosition
-		{
-			get { return normalizedPosition.x; }
-			set { normalizedPosition.x = value; }
-		}
 	}
 }
 

@@ -28,7 +28,8 @@ static class Scenes
 			resource.platformTiles = Enumerable.Range(0, 16).Select(id => Tile("Tile" + id)).ToArray();
 			resource.platformTileObjects = new[] { TileObject("Food"), TileObject("StartPoint") };
 			resource.confettiEffect = Prefab("Confetti");
-			resource.pickupEffect = Prefab("Pickup");
+			resource.pickupEffect = Prefab("Pickup", typeof(SpriteRenderer));
+			resource.pickupEffect.GetComponent<SpriteRenderer>().sprite = new Sprite("pickup");
 			resource.confusedEffect = Prefab("Confused");
 			placeholderPrefab = Tile("PlaceHolder").transform;
 			unitPrefab = Prefab("Unit", typeof(BelviriaUnit), typeof(BelviriaUnitRenderer));
@@ -294,11 +295,11 @@ static class Scenes
 		editor.colTextLabel = Add<Text>("columns", editor.transform);
 		editor.rowTextLabel.text = editor.colTextLabel.text = "5";
 		Transform palette = Go("Palette", canvas).transform;
-		for (int i = 0; i < 17; i++)
+		for (int i = 0; i < 18; i++)
 		{
-			BelviriaLevelItem item = Add<BelviriaLevelItem>(i < 15 ? "Tile" + (i + 1) : i == 15 ? "Food" : "StartPoint", palette);
-			item.tileType = i < 15 ? 0 : 1;
-			item.tileID = i < 15 ? i + 1 : i - 14;
+			BelviriaLevelItem item = Add<BelviriaLevelItem>(i < 16 ? "Tile" + i : i == 16 ? "Food" : "StartPoint", palette);
+			item.tileType = i < 16 ? 0 : 1;
+			item.tileID = i < 16 ? i : i - 15;
 			item.selectedBG = Add<Image>("selected", item.transform, false);
 			item.gameObject.AddComponent<Image>().sprite = new Sprite(item.name);
 		}

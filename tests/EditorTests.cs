@@ -4,8 +4,8 @@ public class EditorTests
 {
 	const string Grid = "wait 0.1\ncall BelviriaPlatformEditor.OnSliderRowChange 1\ncall BelviriaPlatformEditor.OnSliderColChange 3\ncall BelviriaPlatformEditor.OnRestartTriggered\nwait 0.1\n";
 	const string Place = "call BelviriaPlatformEditor.OnItemClick BelviriaLevelItem#{0}\nclick BelviriaPlatformTile#{1}\n";
-	const string Level = Grid + "call BelviriaPlatformEditor.OnItemClick BelviriaLevelItem#1\nclick BelviriaPlatformTile#1\nclick BelviriaPlatformTile#2\nclick BelviriaPlatformTile#3\n"
-		+ "call BelviriaPlatformEditor.OnItemClick BelviriaLevelItem#17\nclick BelviriaPlatformTile#1\ncall BelviriaPlatformEditor.OnItemClick BelviriaLevelItem#16\nclick BelviriaPlatformTile#3\n";
+	const string Level = Grid + "call BelviriaPlatformEditor.OnItemClick BelviriaLevelItem#2\nclick BelviriaPlatformTile#1\nclick BelviriaPlatformTile#2\nclick BelviriaPlatformTile#3\n"
+		+ "call BelviriaPlatformEditor.OnItemClick BelviriaLevelItem#18\nclick BelviriaPlatformTile#1\ncall BelviriaPlatformEditor.OnItemClick BelviriaLevelItem#17\nclick BelviriaPlatformTile#3\n";
 
 	[Fact]
 	public void BuildingAndTestPlayingALevel()
@@ -32,9 +32,9 @@ public class EditorTests
 	{
 		using GameRun game = new GameRun("LevelEditor");
 		Assert.Contains("Make sure at least you have 1 Character", game.Run(Grid + "call BelviriaPlatformEditor.OnPlayTriggered\nlook BelviriaDialogController"));
-		game.Run("call BelviriaDialogController.OnOkTriggered\n" + string.Format(Place, 17, 1));
+		game.Run("call BelviriaDialogController.OnOkTriggered\n" + string.Format(Place, 18, 1));
 		Assert.Contains("Make sure at least you have 1 Item", game.Run("call BelviriaPlatformEditor.OnPlayTriggered\nlook BelviriaDialogController"));
-		game.Run("call BelviriaDialogController.OnOkTriggered\n" + string.Format(Place, 16, 3) + string.Format(Place, 8, 2));
+		game.Run("call BelviriaDialogController.OnOkTriggered\n" + string.Format(Place, 17, 3) + string.Format(Place, 9, 2));
 		Assert.Contains("You only place 1 Portal Tile", game.Run("call BelviriaPlatformEditor.OnPlayTriggered\nlook BelviriaDialogController"));
 	}
 

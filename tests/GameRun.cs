@@ -97,5 +97,6 @@ public class GameRun : IDisposable
 		session.GetType().GetMethod("Quit").Invoke(session, null);
 		Server?.Stop();
 		context.Unload();
+		Directory.Delete(Data, true);
 	}
 }

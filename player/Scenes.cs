@@ -262,7 +262,7 @@ static class Scenes
 			}).ToArray();
 			ia.watchAdsBtn = Btn("watchAds", ia.transform, "Watch Video");
 		});
-		main.creditMenu = Menu<BelviriaMenuCredits>("CreditsMenu", canvas, credits => Add<Text>("credits", credits.transform).text = "Made with the Belviria scripts");
+		main.creditMenu = Menu<BelviriaMenuCredits>("CreditsMenu", canvas, credits => Add<Text>("credits", credits.transform).text = "Thanks for playing!");
 		main.menuFriend = Menu<BelviriaMenuFriend>("FriendMenu", canvas, friend =>
 		{
 			friend.levelContainer = Go("levels", friend.transform).transform;

@@ -6,7 +6,7 @@ public class MenuTests
 	public void EscapeClosesTheMenusInOrder()
 	{
 		using GameRun game = new GameRun();
-		Assert.Contains("\"Made with the Belviria scripts\"", game.Run(BootTests.Boot + "call MainMenu.OnCreditTriggered\nlook BelviriaMenuCredits"));
+		Assert.Contains("\"Thanks for playing!\"", game.Run(BootTests.Boot + "call MainMenu.OnCreditTriggered\nlook BelviriaMenuCredits"));
 		string shown = game.Run("key Escape\nlook");
 		Assert.DoesNotContain("CreditsMenu", shown);
 		Assert.Contains("mainPanel/Play", shown);

@@ -16,7 +16,6 @@ namespace Facebook.Unity
 	public interface IResult
 	{
 		string Error { get; }
-		bool Cancelled { get; }
 		IDictionary<string, object> ResultDictionary { get; }
 	}
 
@@ -31,18 +30,15 @@ namespace Facebook.Unity
 	class Result : ILoginResult, IGraphResult
 	{
 		public string Error { get; set; }
-		public bool Cancelled { get; set; }
 		public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
 	}
 
 	public static class FB
 	{
-		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get; private set; }
 
 		public static void Init(Action onInitComplete = null)
 		{
-			IsInitialized = true;
 			onInitComplete?.Invoke();
 		}
 

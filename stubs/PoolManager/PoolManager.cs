@@ -45,13 +45,6 @@ namespace PathologicalGames
 			return inst;
 		}
 
-		public Transform Spawn(Transform prefab, Transform parent)
-		{
-			Transform inst = Spawn(prefab);
-			inst.SetParent(parent, false);
-			return inst;
-		}
-
 		public void Despawn(Transform instance)
 		{
 			spawned.Remove(instance);

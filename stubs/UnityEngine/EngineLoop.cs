@@ -433,7 +433,6 @@ namespace UnityEngine
 			buildingAssets = wasAssets;
 			copy.activeSelfFlag = source.activeSelfFlag;
 			copy.tag = source.tag;
-			copy.layer = source.layer;
 			map[source] = copy;
 			made.Add(copy);
 			map[source.transform] = copy.transform;

@@ -62,11 +62,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			EngineLoop.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -99,7 +94,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool keep;
 		[NonSerialized] internal bool asset;
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject(string name = "GameObject", params Type[] types)
 		{
@@ -119,11 +113,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return (Transform)components[0]; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public bool activeSelf

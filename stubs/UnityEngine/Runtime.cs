@@ -71,7 +71,7 @@ namespace UnityEngine
 
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
-			AsyncOperation op = new AsyncOperation { scene = name, progress = 0.9f };
+			AsyncOperation op = new AsyncOperation { scene = name };
 			EngineLoop.pendingAsync = op;
 			return op;
 		}
@@ -91,7 +91,6 @@ namespace UnityEngine
 	{
 		internal string scene;
 		public bool isDone;
-		public float progress;
 		public bool allowSceneActivation = true;
 	}
 

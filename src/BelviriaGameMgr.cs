@@ -440,7 +440,7 @@ public class BelviriaGameMgr : BelviriaMonoBehaviour
 		gameOver.Activate(int.Parse(chapter.chapterID), int.Parse(BelviriaGameData.currentSelectedLevelData.levelID), chapter.chapterID == lastChapter.chapterID, finalLevel);
 		gameOver.GetCoinReward(reward);
 
-		RefreshCoinInfo();
+		MainMenu.core.RefreshAllCoinInfo();
 
 		BelviriaServiceAnalytics.core.Log("LevelComplete_" + chapter.chapterID + "_" + BelviriaGameData.currentSelectedLevelData.levelID, "Gameplay");
 	}
@@ -476,10 +476,16 @@ public class BelviriaGameMgr : BelviriaMonoBehaviour
 
 	public void OnNextLevelTriggered()
 	{
+		if(IsOnlineMode)
+		{
+			OnBackTriggered();
+			return;
+		}
+
 		BelviriaLevelData[] levels = BelviriaGameData.currentSelectedChapterData.levelData;
 		int next = System.Array.FindIndex(levels, l => l.levelID == BelviriaGameData.currentSelectedLevelData.levelID) + 1;
 
-		if(IsOnlineMode || next >= levels.Length)
+		if(next >= levels.Length)
 		{
 			OnBackTriggered();
 			return;

@@ -62,6 +62,8 @@ public class BelviriaMenuFriend : BelviriaMonoBehaviour
 			BelviriaButton button = Instantiate(levelButtonTemplate, levelContainer);
 			button.gameObject.SetActive(true);
 			button.SetText(level[0] + "\n" + level[1]);
+			button.listIndex = levels.Count;
+			button.onClick = SelectLevel;
 
 			levelButtons.Add(button);
 			levels.Add(level);
@@ -69,8 +71,8 @@ public class BelviriaMenuFriend : BelviriaMonoBehaviour
 	}
 
 	/// <summary>
-	/// The button of the index-th level (from 0). Its data holds the level, the objects, the hint
-	/// and the camera size, joined with ':'.
+	/// The index-th level (from 0), as its entry's OnClick chooses it. Its data holds the level,
+	/// the objects, the hint and the camera size, joined with ':'.
 	/// </summary>
 	public void SelectLevel(int index)
 	{

@@ -11,6 +11,13 @@ public class SoundONOFF : BelviriaMonoBehaviour
 
     private bool IsSoundON = true;
 
+    void Start()
+    {
+        // The setting saved by Triggered; the branding scene set the mixer from it at boot.
+        IsSoundON = BelviriaSavePref.LoadBool("_MusicSetting", true);
+        source.image.sprite = IsSoundON ? soundONSprite : soundOFFSprite;
+    }
+
     public void Triggered()
     {
         if (IsSoundON)
@@ -27,5 +34,6 @@ public class SoundONOFF : BelviriaMonoBehaviour
             source.image.sprite = soundONSprite;
             audioMixer.SetFloat("Volume", 0.0f);
         }
+        BelviriaSavePref.SaveBool("_MusicSetting", IsSoundON);
     }
 }

@@ -59,11 +59,14 @@ public class EditorTests
 	public void PlayingAFriendsLevel()
 	{
 		using GameRun game = new GameRun();
+		game.Post("action=submit_level&userId=6&userName=Ann&levelName=Skip&data=1,1:2,1:0:4&type=0");
 		game.Post("action=submit_level&userId=7&userName=Bob&levelName=Hop&data=1,1,1:2,0,1:00:4&type=0");
 		Assert.Contains("\"Bob\\nHop\"", game.Run(BootTests.Boot + "call MainMenu.OnFriendButtonTriggered\nwait 0.1\nlook BelviriaMenuFriend"));
-		string shown = game.Run("call BelviriaMenuFriend.SelectLevel 0\nwait 1\nswipe up\nwait 1\nswipe up\nwait 1\nlook BelviriaGameOver");
+		// The buttons: the shop's two, the template, then one for each entry; this presses the second.
+		string shown = game.Run("call BelviriaButton#5.OnClick\nwait 1\nswipe up\nwait 1\nswipe up\nwait 1\nlook BelviriaGameOver");
 		Assert.Contains("\"Bob's\\nLevel Completed\"", shown);
-		shown = game.Run("call BelviriaGameMgr.OnBackTriggered\nwait 1\nlook");
+		shown = game.Run("call BelviriaGameMgr.OnNextLevelTriggered\nwait 1\nlook");
+		Assert.Contains("analytics view: Scene_MainMenu", shown);
 		Assert.Contains("mainPanel/Play", shown);
 		Assert.DoesNotContain("LevelSelectionMenu", shown);
 		Assert.Contains("\"Chapter 1\\nLevel 1 Completed\"", game.Run("call MainMenu.OnPlayButtonTriggered\ncall BelviriaMenuChapter.OnSelectChapter\ncall BelviriaStageLevelList#1.OnClick\nwait 1\n" + PlayTests.Finish1 + "look BelviriaGameOver"));

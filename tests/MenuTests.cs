@@ -40,6 +40,14 @@ public class MenuTests
 		Assert.Contains("Sound = image soundOFFSprite", shown);
 		Assert.Contains("mixer: Volume -80", shown);
 		Assert.DoesNotContain("SubOptions/Sound", game.Run("call MainMenu.OnCreditTriggered\nkey Escape\nlook BelviriaSubOptions"));
+
+		// The setting is kept: the next start comes back with the sound off.
+		game.Run("quit");
+		using GameRun again = new GameRun(prefs: game.Prefs);
+		shown = again.Run(BootTests.Boot + "call BelviriaSubOptions.OnToggleTriggered\nlook BelviriaSubOptions");
+		Assert.Contains("Sound = image soundOFFSprite", shown);
+		Assert.Contains("mixer: Volume -80", shown);
+		Assert.Contains("mixer: Volume 0", again.Run("call SoundONOFF.Triggered\nlook BelviriaSubOptions"));
 	}
 
 	[Fact]

@@ -27,6 +27,7 @@ public class PlayTests
 		Assert.Contains("LevelButton001/finishedImage = image finished", shown);
 		Assert.DoesNotContain("LevelButton002/lockImage", shown);
 		Assert.Contains("music: mainMenuBGM", shown);
+		Assert.Contains("ChapterMenu/totalCoinText = \"20\"", game.Run("key Escape\nwait 1\nlook BelviriaMenuChapter"));
 	}
 
 	static int Count(string shown, string what)

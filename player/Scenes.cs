@@ -34,7 +34,7 @@ static class Scenes
 			placeholderPrefab = Tile("PlaceHolder").transform;
 			unitPrefab = Prefab("Unit", typeof(BelviriaUnit), typeof(BelviriaUnitRenderer));
 			unitPrefab.GetComponent<BelviriaUnitRenderer>().sprite = Add<SpriteRenderer>("sprite", unitPrefab);
-			unitPrefab.GetComponent<BelviriaUnitRenderer>().sprite.sprite = new Sprite("unit");
+			unitPrefab.GetComponent<BelviriaUnitRenderer>().characterSprites = BelviriaGameData.allUnitData.Select(u => new Sprite(u.unitID)).ToArray();
 
 			BelviriaStageLevelList level = Add<BelviriaStageLevelList>("LevelButton", null);
 			Btn("button", level.transform);

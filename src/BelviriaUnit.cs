@@ -31,6 +31,8 @@ public class BelviriaUnit : MonoBehaviour
 
 	public void SetRenderer(string id)
 	{
+		BelviriaUnitRenderer unitRenderer = GetComponent<BelviriaUnitRenderer>();
+		unitRenderer.sprite.sprite = System.Array.Find(unitRenderer.characterSprites, s => s.name == id);
 	}
 
 	void OnDisable()

@@ -7,6 +7,7 @@ using DG.Tweening;
 public class BelviriaUnitRenderer : BelviriaMonoBehaviour
 {
 	public SpriteRenderer sprite;
+	public Sprite[] characterSprites;
 
 	public void Reset()
 	{

@@ -40,7 +40,7 @@ public class PlayTests
 	{
 		using GameRun game = new GameRun(prefs: AllOpen);
 		// Off the grid: the unit falls, then the level starts again.
-		Assert.Matches("Unit[0-9]+/sprite = sprite unit #FFFFFF[0-9A-E]", game.Run(Level1 + "swipe down\nwait 0.4\nlook SpawnPool#2"));
+		Assert.Matches("Unit[0-9]+/sprite = sprite unit01 #FFFFFF[0-9A-E]", game.Run(Level1 + "swipe down\nwait 0.4\nlook SpawnPool#2"));
 		Assert.Equal(2, Count(game.Run("wait 1\nlook SpawnPool#2"), "sprite food"));
 		// The start tile dropped when left: going back onto it falls.
 		Assert.Equal(1, Count(game.Run("swipe up\nwait 1\nswipe down\nwait 0.5\nlook SpawnPool#2"), "sprite food"));

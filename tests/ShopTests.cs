@@ -28,7 +28,8 @@ public class ShopTests
 		Assert.Contains("You don't have enough Coins.\\nBuy Coins?", game.Run("call BelviriaCuteForagerShopScrollSnap.OnRightArrowTriggered\ncall BelviriaMenuShop.OnBuyCharacter\nlook BelviriaDialogController"));
 		Assert.Contains("useBtn/label = \"Use\"", game.Run("call BelviriaDialogController.OnCancelTriggered\ncall BelviriaCharacterList#1.Clicked\nlook BelviriaMenuShop"));
 		Assert.Contains("\"_UsedCharacter\":\"unit01\"", game.Run("call BelviriaMenuShop.OnUseCharacter") + game.Prefs);
-		Assert.Contains("Background/background", game.Run("key Escape\nlook"));
+		Assert.Contains("Background/background", game.Run("call BelviriaCharacterList#2.Clicked\ncall BelviriaMenuShop.OnUseCharacter\nkey Escape\nlook"));
+		Assert.Contains("Unit007/sprite = sprite unit02", game.Run(PlayTests.Level1.Replace(BootTests.Boot, "") + "look BelviriaUnit"));
 	}
 
 	[Fact]

@@ -120,6 +120,7 @@ public class BelviriaCuteForagerBranding : BelviriaBranding
 	{
 		if( nextSceneLoaded ){return;}
 		nextSceneLoaded = true;
+		BelviriaMysqlConnector.core.OnGetConstantFinish -= CheckVersionFinish;
 		Application.LoadLevel( NextScene );
 		StartLoading();
 		Invoke( "ActivateGameCenter", 0.15f );

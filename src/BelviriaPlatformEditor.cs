@@ -179,6 +179,11 @@ public class BelviriaPlatformEditor : MonoBehaviour
 
 		if (IsPlayingMode)
 		{
+			// Play stops and both buttons stay disabled until SpawnPlaceHolderFinish resumes it.
+			BelviriaGameMgr.core.IsGameRunning = false;
+			restartBtn.interactable = false;
+			playBtn.interactable = false;
+
 			BelviriaGameMgr.core.DestroyLevel();  
 			BelviriaPlatformMgr.core.GenerateLevel(curSavedLevelData, curSavedObjectData, SpawnPlaceHolderFinish);
 		}

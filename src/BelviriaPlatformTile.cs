@@ -129,8 +129,8 @@ public class BelviriaPlatformTile : MonoBehaviour
 
 	public virtual void Reset()
 	{
-		// Kill running tweens first so a pending DropTile fade or fall cannot overwrite the
-		// restored color and scale.
+		// Kill running tweens first, the overlays' too, so a pending DropTile fade or fall cannot
+		// overwrite the restored color and scale.
 		transform.DOKill();
 		sprite.DOKill();
 
@@ -139,10 +139,12 @@ public class BelviriaPlatformTile : MonoBehaviour
 
 		if(additionalSprite != null)
 		{
+			additionalSprite.DOKill();
 			additionalSprite.color = Color.white;
 		}
 		if(additionalSprite2 != null)
 		{
+			additionalSprite2.DOKill();
 			additionalSprite2.color = Color.white;
 		}
 	}

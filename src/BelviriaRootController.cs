@@ -114,15 +114,13 @@ public class BelviriaRootController : BelviriaMonoBehaviour
     public void LoadScene(string scene, float delay = 0, bool customTransition = false,
         bool fadeOutFirst = false, bool showStaticLoading = true, bool autoFadeIn = true)
     {
-        // The field keeps the caller's value, and FadeOutLoading and FinishLoading use it.
-        // reverseTransitionMode flips only the parameter, which picks the cover for the fade-first
-        // step below.
-        this.customTransition = customTransition;
-
+        // reverseTransitionMode flips the caller's choice. The field keeps the flipped value, so
+        // FadeOutLoading and FinishLoading fade out the cover that the fade-first step faded in.
         if (reverseTransitionMode)
         {
             customTransition = !customTransition;
         }
+        this.customTransition = customTransition;
 
         // When false, FinishLoading leaves the cover up and FadeOutLoading must be called to
         // reveal the scene.
@@ -233,10 +231,11 @@ public class BelviriaRootController : BelviriaMonoBehaviour
         //Set to true later, when loading is finished
         loadAsync.allowSceneActivation = false;
         
-        while (!loadAsync.isDone)
+        // A held load stops at progress 0.9 and is done only once activated, so this waits for 0.9.
+        while (loadAsync.progress < 0.9f)
         {
             UpdateLoadingText();
-            break;
+            yield return null;
         }
         // Flags the bar as complete and restarts the post-bar delay timer.
         InitDelayAfterLoading();

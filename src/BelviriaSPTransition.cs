@@ -40,7 +40,10 @@ public class BelviriaSPTransition : BelviriaMonoBehaviour
         // after 0.55 s.
         if (showLoading)
         {
+            // A previous FadeOut left the background and the loading group faded to 0.
+            background.color = Color.white;
             background.gameObject.SetActive(true);
+            loadingGO.alpha = 1f;
             loadingGO.transform.localScale = new Vector3(0, 1f, 1f);
             loadingGO.gameObject.SetActive(true);            
 
@@ -124,6 +127,7 @@ public class BelviriaSPTransition : BelviriaMonoBehaviour
 
     public void StartLoading(System.Action _callback)
     {
+        loadingBar.fillAmount = 0;
         StartCoroutine(IEStartLoading(_callback));
     }
 

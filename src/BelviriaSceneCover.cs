@@ -102,7 +102,7 @@ public class BelviriaSceneCover : BelviriaMonoBehaviour {
 	{
         if(IsFading==true)
         {
-            if(stateElapsed < fadeDelay)
+            if(stateElapsed <= fadeDelay)
             {
 				stateElapsed += Time.deltaTime;
 				// delay is the fade duration. With delay 0.2 and 0.1 s elapsed, a fade-in sits at
@@ -140,7 +140,7 @@ public class BelviriaSceneCover : BelviriaMonoBehaviour {
 
 	private void FadeFinish()
 	{
-		// Flags are cleared before the callback runs, so the callback can start a new fade. Only a
+		// Flags and callback are cleared before the callback runs, so it can start a new fade. Only a
 		// fade-out hides the image and disables the component, so a fade-in leaves the cover
 		// opaque and running.
 		IsFading = false;
@@ -154,10 +154,11 @@ public class BelviriaSceneCover : BelviriaMonoBehaviour {
 		IsFadeIn = false;
 		IsFadeOut = false;
 
-		if (callback != null) {
-			callback();
-		}
-
+		System.Action finished = callback;
         callback = null;
+
+		if (finished != null) {
+			finished();
+		}
 	}
 }

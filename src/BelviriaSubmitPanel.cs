@@ -115,20 +115,20 @@ public class BelviriaSubmitPanel : MonoBehaviour
 	{
 		bool eligibleSubmission = true;
 
-		// Once logged in with user info, any open dialog is cleared, which removes the login wait
-		// dialog; this runs every tick while logged in.
+		// On the first tick logged in with user info, while the button is still enabled, any open
+		// dialog is cleared, which removes the login wait dialog.
 		if (BelviriaServiceFB.core.IsLoggedIn && BelviriaServiceFB.core.userInfo != null)
 		{
 			fbButton.image.sprite = fbConnectedSprite;
-			fbButton.enabled = false;
   
-            if (BelviriaDialogController.core != null)
+            if (fbButton.enabled && BelviriaDialogController.core != null)
             {
                 if (BelviriaDialogController.core.GetDialogLength() > 0)
                 {
                     BelviriaDialogController.core.RemoveAllDialog();
                 }
             }
+			fbButton.enabled = false;
 		} 
 		else
 		{

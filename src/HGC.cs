@@ -65,9 +65,9 @@ public class HGC
 	public const string ACV_ADVANCE								= "YOUR_ACHIEVEMENT_ID_5";		//COMPLETE LEVEL 2-20
 	public const string ACV_INTERMEDIATE						= "YOUR_ACHIEVEMENT_ID_6";		//COMPLETE LEVEL 3-15
 	public const string ACV_CHAMPION							= "YOUR_ACHIEVEMENT_ID_7";		//COMPLETE LEVEL 4-15
-	public const string ACV_PIECE_OF_CAKE						= "YOUR_ACHIEVEMENT_ID_7";		//COMPLETE LEVEL 5-20
-	public const string ACV_MASTER								= "YOUR_ACHIEVEMENT_ID_7";		//COMPLETE LEVEL 5-25
-	public const string ACV_EXPERT								= "YOUR_ACHIEVEMENT_ID_7";		//COMPLETE LEVEL 5-30
+	public const string ACV_PIECE_OF_CAKE						= "YOUR_ACHIEVEMENT_ID_13";		//COMPLETE LEVEL 5-20
+	public const string ACV_MASTER								= "YOUR_ACHIEVEMENT_ID_14";		//COMPLETE LEVEL 5-25
+	public const string ACV_EXPERT								= "YOUR_ACHIEVEMENT_ID_15";		//COMPLETE LEVEL 5-30
 	public const string ACV_NICE								= "YOUR_ACHIEVEMENT_ID_8";		//TOTAL LEVEL COMPLETE 25
 	public const string ACV_SUPER_NICE							= "YOUR_ACHIEVEMENT_ID_9";		//TOTAL LEVEL COMPLETE 50
 	public const string ACV_AWESOME								= "YOUR_ACHIEVEMENT_ID_10";		//TOTAL LEVEL COMPLETE 75

@@ -13,6 +13,11 @@ public class BootTests
 		Assert.Contains("Canvas/MainMenu/mainPanel/Play/label = \"Play\"", shown);
 		Assert.Contains("music: mainMenuBGM", shown);
 		Assert.Contains("google play: connected", shown);
+		// Shown again after its fade-out, the splash is opaque.
+		shown = game.Run("call BelviriaSPTransition.FadeIn true\nwait 1\nlook BelviriaSPTransition");
+		Assert.Contains("loading/loadingBar = image loadingBar", shown);
+		Assert.DoesNotContain("#FFFFFF00", shown);
+		Assert.DoesNotContain("loading = alpha", shown);
 	}
 
 	[Fact]

@@ -46,8 +46,8 @@ public class EditorTests
 		string shown = game.Run("look BelviriaSubmitPanel");
 		Assert.Contains("submit = image submit, button\n", shown);
 		Assert.Contains("fbButton = image fbConnectedSprite", shown);
-		Assert.Contains("Please Insert your Level Name", game.Run("call BelviriaSubmitPanel.OnSubmitTriggered\nlook BelviriaDialogController"));
-		Assert.Contains("Please Wait\\nSubmitting Level...", game.Run("wait 0.1\ntype BelviriaSubmitPanel.levelNameInputField My Level\ncall BelviriaSubmitPanel.OnSubmitTriggered\nlook BelviriaDialogController"));
+		Assert.Contains("Please Insert your Level Name", game.Run("call BelviriaSubmitPanel.OnSubmitTriggered\nwait 0.1\nlook BelviriaDialogController"));
+		Assert.Contains("Please Wait\\nSubmitting Level...", game.Run("call BelviriaDialogController.OnOkTriggered\ntype BelviriaSubmitPanel.levelNameInputField My Level\ncall BelviriaSubmitPanel.OnSubmitTriggered\nlook BelviriaDialogController"));
 		Assert.Contains("Your level has been submitted!", game.Run("wait 0.1\nlook BelviriaDialogController"));
 
 		using GameRun offline = new GameRun("LevelEditor", appVersion: null);

@@ -19,5 +19,7 @@ public class LoadingTests
 		game.Run("call BelviriaRootController.LoadScene MainMenu 0 false true true false\nwait 1");
 		Assert.Contains("SceneCover/cover = image cover\n", game.Run("look BelviriaSceneCover"));
 		Assert.DoesNotContain("SceneCover/cover", game.Run("call BelviriaRootController.FadeOutLoading\nwait 0.3\nlook"));
+		// A zero delay covers at once.
+		Assert.Contains("SceneCover/cover = image cover\n", game.Run("call BelviriaSceneCover.FadeIn 0\nwait 0.1\nlook BelviriaSceneCover"));
 	}
 }

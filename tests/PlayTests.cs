@@ -54,6 +54,8 @@ public class PlayTests
 		// A portal warps the unit to the other one.
 		shown = game.Run("call BelviriaGameMgr.OnNextLevelTriggered\nwait 1\nkey Escape\nwait 0.1\ncall BelviriaCuteForagerChapterScrollSnap.OnRightArrowTriggered\ncall BelviriaMenuChapter.OnSelectChapter\ncall BelviriaStageLevelList#1.OnClick\nwait 1\n" + Finish1 + "look BelviriaGameOver");
 		Assert.Contains("Chapter 2\\nFinal Level Completed", shown);
+		// A restart while the used portal fades shows it whole again.
+		Assert.Equal(2, Count(game.Run("call BelviriaGameMgr.OnRetryTriggered\nwait 1\nswipe up\nwait 0.3\ncall BelviriaGameMgr.OnRestartTriggered\nwait 1\nlook SpawnPool#2"), "sprite portal\n"));
 	}
 
 	[Fact]

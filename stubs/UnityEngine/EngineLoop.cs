@@ -278,6 +278,11 @@ namespace UnityEngine
 				DestroyNow(o);
 			}
 			destroyQueue.Clear();
+			if (pendingAsync != null)
+			{
+				// Scenes are built in code, so a load is ready after one frame; a held one waits at 0.9.
+				pendingAsync.progress = 0.9f;
+			}
 			if (pendingAsync != null && pendingAsync.allowSceneActivation)
 			{
 				pendingScene = pendingAsync.scene;

@@ -91,6 +91,7 @@ namespace UnityEngine
 	{
 		internal string scene;
 		public bool isDone;
+		public float progress;
 		public bool allowSceneActivation = true;
 	}
 

@@ -48,12 +48,12 @@ public class BelviriaCuteForagerBranding : BelviriaBranding
 	    	
 			    	if( appVersion > BelviriaGameData.GAME_VERSION && !forceUpdate )
 	    			{
-		    			BelviriaDialogController.core.AddDialog( 2, string.Empty, "Game Update Available.\nUpdate Now?", 2, UpdateConfirm, LoadNextScene, "Ok", "Cancel" );
+		    			BelviriaDialogController.core.AddDialog( DialogType.Dialog_OkCancel, string.Empty, "Game Update Available.\nUpdate Now?", 2, UpdateConfirm, LoadNextScene, "Ok", "Cancel" );
 		    			if( BelviriaResource.instance != null ){BelviriaResource.instance.PlaySelectSFX();}
 		    		}
 		    		else if( appVersion > BelviriaGameData.GAME_VERSION && forceUpdate )
 	    			{
-		    			BelviriaDialogController.core.AddDialog( 1, string.Empty, "Urgent Update Detected.\nPlease Update the Game.", 1, UpdateConfirm, null, "Ok", "Cancel" );
+		    			BelviriaDialogController.core.AddDialog( DialogType.Dialog_Ok, string.Empty, "Urgent Update Detected.\nPlease Update the Game.", 1, UpdateConfirm, null, "Ok", "Cancel" );
 		    			if( BelviriaResource.instance != null ){BelviriaResource.instance.PlaySelectSFX();}
 		    		}
 		    		else{LoadNextScene();}

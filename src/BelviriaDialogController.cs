@@ -17,7 +17,7 @@ public class BelviriaDialogController : BelviriaCustomDialog
 {
 	class DialogData
 	{
-		public int type;
+		public DialogType type;
 		public string title;
 		public string message;
 		public int buttons;
@@ -45,7 +45,7 @@ public class BelviriaDialogController : BelviriaCustomDialog
 		gameObject.SetActive(false);
 	}
 
-	public void AddDialog(int type, string title, string message, int buttons = 1, System.Action okCallback = null, System.Action cancelCallback = null, string okText = "Ok", string cancelText = "Cancel")
+	public void AddDialog(DialogType type, string title, string message, int buttons = 1, System.Action okCallback = null, System.Action cancelCallback = null, string okText = "Ok", string cancelText = "Cancel")
 	{
 		dialogs.Add(new DialogData { type = type, title = title, message = message, buttons = buttons, okCallback = okCallback, cancelCallback = cancelCallback, okText = okText, cancelText = cancelText });
 
@@ -53,11 +53,6 @@ public class BelviriaDialogController : BelviriaCustomDialog
 		{
 			ShowFirstDialog();
 		}
-	}
-
-	public void AddDialog(DialogType type, string title, string message, int buttons = 1, System.Action okCallback = null, System.Action cancelCallback = null, string okText = "Ok", string cancelText = "Cancel")
-	{
-		AddDialog((int)type, title, message, buttons, okCallback, cancelCallback, okText, cancelText);
 	}
 
 	void ShowFirstDialog()
@@ -74,7 +69,7 @@ public class BelviriaDialogController : BelviriaCustomDialog
 		okButtonText.text = dialog.okText;
 		cancelButtonText.text = dialog.cancelText;
 
-		bool loading = dialog.type == (int)DialogType.Dialog_Loading;
+		bool loading = dialog.type == DialogType.Dialog_Loading;
 		loadingIcon.SetActive(loading);
 		okButton.gameObject.SetActive(!loading && dialog.buttons >= 1);
 		cancelButton.gameObject.SetActive(!loading && dialog.buttons >= 2);

@@ -533,7 +533,7 @@ public class BelviriaGameMgr : BelviriaMonoBehaviour
 
 		if(playerData.hints <= 0)
 		{
-			BelviriaDialogController.core.AddDialog(2, string.Empty, "You don't have any Hints left.\nBuy Hints?", 2, MainMenu.core.OnPlusCoinTriggered);
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_OkCancel, string.Empty, "You don't have any Hints left.\nBuy Hints?", 2, MainMenu.core.OnPlusCoinTriggered);
 			return;
 		}
 
@@ -591,7 +591,7 @@ public class BelviriaGameMgr : BelviriaMonoBehaviour
 
 		if(notOwned.Count == 0)
 		{
-			BelviriaDialogController.core.AddDialog(1, string.Empty, "You already have all the Characters");
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "You already have all the Characters");
 			return;
 		}
 

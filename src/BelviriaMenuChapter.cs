@@ -144,7 +144,7 @@ public class BelviriaMenuChapter : BelviriaMenu
 
 		if(chapterData.comingSoon)
 		{
-			BelviriaDialogController.core.AddDialog(1, string.Empty, "Chapter " + chapterData.chapterID + "\nComing Soon !!");
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Chapter " + chapterData.chapterID + "\nComing Soon !!");
 		}
 		else if(BelviriaUserData.GetSelectedPlayerData().GetChapterSaveData(chapterData.chapterID).locked)
 		{
@@ -186,7 +186,7 @@ public class BelviriaMenuChapter : BelviriaMenu
 		}
 		else
 		{
-			BelviriaDialogController.core.AddDialog(2, string.Empty, "You don't have enough Coins.\nBuy Coins?", 2, MainMenu.core.OnPlusCoinTriggered);
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_OkCancel, string.Empty, "You don't have enough Coins.\nBuy Coins?", 2, MainMenu.core.OnPlusCoinTriggered);
 		}
 	}
 }

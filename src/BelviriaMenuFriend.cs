@@ -19,7 +19,7 @@ public class BelviriaMenuFriend : BelviriaMonoBehaviour
 		gameObject.SetActive(true);
 		ClearLevelButtons();
 
-		BelviriaDialogController.core.AddDialog(0, string.Empty, "Please Wait\nLoading Levels...");
+		BelviriaDialogController.core.AddDialog(DialogType.Dialog_Loading, string.Empty, "Please Wait\nLoading Levels...");
 
 		BelviriaMysqlConnector.core.OnGetLevelsFinish += OnGetLevelsFinish;
 		BelviriaMysqlConnector.core.GetLevelsFromServer();
@@ -50,7 +50,7 @@ public class BelviriaMenuFriend : BelviriaMonoBehaviour
 
 		if(xmlDoc == null)
 		{
-			BelviriaDialogController.core.AddDialog(1, string.Empty, "Failed to load the levels.\nPlease check your internet connection.");
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Failed to load the levels.\nPlease check your internet connection.");
 			return;
 		}
 

@@ -37,7 +37,7 @@ public class BelviriaMenuIA : BelviriaMenu
 
 		// Just In Case...
 
-		BelviriaDialogController.core.AddDialog(0, string.Empty, "Please Wait\nConnecting to the Store...");
+		BelviriaDialogController.core.AddDialog(DialogType.Dialog_Loading, string.Empty, "Please Wait\nConnecting to the Store...");
 		Invoke("ConnectionFailed", 15.0f);
 
 		// Initiate Product
@@ -198,7 +198,7 @@ public class BelviriaMenuIA : BelviriaMenu
 			
 			if(triggered)
 			{
-				BelviriaDialogController.core.AddDialog(0, string.Empty, "Please Wait\nVerifying your purchase...");
+				BelviriaDialogController.core.AddDialog(DialogType.Dialog_Loading, string.Empty, "Please Wait\nVerifying your purchase...");
 			}				
 			
 			AnimateIAPItem();
@@ -214,7 +214,7 @@ public class BelviriaMenuIA : BelviriaMenu
 	{
 		RemoveAllDialog();
 		
-		BelviriaDialogController.core.AddDialog(1, string.Empty, "No Internet Connection");
+		BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "No Internet Connection");
 		
 		// reinitalize
 		
@@ -247,7 +247,7 @@ public class BelviriaMenuIA : BelviriaMenu
 
 		BelviriaMenu.freezeEscapeBtn = true;
 
-		BelviriaDialogController.core.AddDialog(0, string.Empty, "Please Wait...");
+		BelviriaDialogController.core.AddDialog(DialogType.Dialog_Loading, string.Empty, "Please Wait...");
 		
 		BelviriaServiceBilling.core.Purchase(selectedInAppList.id, PurchaseResult, ConsumeResult);
 	}
@@ -258,14 +258,14 @@ public class BelviriaMenuIA : BelviriaMenu
 		
 		if(result.isSuccess)
 		{
-			BelviriaDialogController.core.AddDialog(0, string.Empty, "Please Wait\nVerifying your purchase...");
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_Loading, string.Empty, "Please Wait\nVerifying your purchase...");
 			BelviriaServiceBilling.core.Consume(result.purchase.SKU, ConsumeResult);
 		}
 		else
 		{
 			BelviriaMenu.freezeEscapeBtn = false;
 
-			BelviriaDialogController.core.AddDialog(1, string.Empty, "Purchase was cancelled.\nNo charges have been made.");
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Purchase was cancelled.\nNo charges have been made.");
 		}
 	}
 	
@@ -303,7 +303,7 @@ public class BelviriaMenuIA : BelviriaMenu
 			
 			MainMenu.core.RefreshAllCoinInfo();
 			
-			BelviriaDialogController.core.AddDialog(1, string.Empty, "Thank you for your purchase");
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Thank you for your purchase");
 
 			if(BelviriaResource.instance != null)
 			{

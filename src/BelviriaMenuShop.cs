@@ -69,7 +69,7 @@ public class BelviriaMenuShop : BelviriaMenu {
 			BelviriaResource.instance.PlaySelectSFX();
 		}
 		
-		BelviriaDialogController.core.AddDialog(2, string.Empty, "This should be used when you lost your game data.\n\nRestore Characters?", 2, RestoreConfirmOK);
+		BelviriaDialogController.core.AddDialog(DialogType.Dialog_OkCancel, string.Empty, "This should be used when you lost your game data.\n\nRestore Characters?", 2, RestoreConfirmOK);
 
 		BelviriaServiceAnalytics.core.Log ("OnClick_Restore", "-");
 	}
@@ -98,9 +98,9 @@ public class BelviriaMenuShop : BelviriaMenu {
 			
 			if(dataNode != null)
 			{
-				string b = dataNode.GetAttributes("error");
+				string error = dataNode.GetAttributes("error");
 				
-				if(b == "0")
+				if(error == "0")
 				{
 					// get data from server
 					
@@ -144,7 +144,7 @@ public class BelviriaMenuShop : BelviriaMenu {
 						playerData.SavePlayerData();
 					}
 					
-					BelviriaDialogController.core.AddDialog(1, string.Empty, "Restore Characters Completed");
+					BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Restore Characters Completed");
 					
 					UpdateAllCharacterList(false);
 					
@@ -166,7 +166,7 @@ public class BelviriaMenuShop : BelviriaMenu {
 		}
 		else
 		{
-			BelviriaDialogController.core.AddDialog(1, string.Empty, "Restore Characters Failed.\nPlease check your internet connection.");
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Restore Characters Failed.\nPlease check your internet connection.");
 		}
 		
 		if(BelviriaResource.instance != null)
@@ -341,11 +341,11 @@ public class BelviriaMenuShop : BelviriaMenu {
 			
 			if(playerData.coins >= selectedCharacterList.price)
 			{
-				BelviriaDialogController.core.AddDialog(2, string.Empty, "Buy this character for " + selectedCharacterList.price + "?", 2, BuyComplete);
+				BelviriaDialogController.core.AddDialog(DialogType.Dialog_OkCancel, string.Empty, "Buy this character for " + selectedCharacterList.price + "?", 2, BuyComplete);
 			}
 			else
 			{
-				BelviriaDialogController.core.AddDialog(2, string.Empty, "You don't have enough Coins.\nBuy Coins?", 2, MainMenu.core.OnPlusCoinTriggered);
+				BelviriaDialogController.core.AddDialog(DialogType.Dialog_OkCancel, string.Empty, "You don't have enough Coins.\nBuy Coins?", 2, MainMenu.core.OnPlusCoinTriggered);
 			}
 		}
 	}
@@ -375,7 +375,7 @@ public class BelviriaMenuShop : BelviriaMenu {
 				BelviriaResource.instance.PlaySE(BelviriaResource.instance.getCoinSfx);
 			}
 			
-			BelviriaDialogController.core.AddDialog(2, string.Empty, "Do you want to use this Character?", 2, SelectCurrentHighlightedCharacter);
+			BelviriaDialogController.core.AddDialog(DialogType.Dialog_OkCancel, string.Empty, "Do you want to use this Character?", 2, SelectCurrentHighlightedCharacter);
 
 			BelviriaServiceAnalytics.core.Log ("BuyCharacter_" + selectedCharacterList.id, "Character");
 
@@ -392,7 +392,7 @@ public class BelviriaMenuShop : BelviriaMenu {
 			
 			if(allCharacterList[i].id == id)
 			{
-				BelviriaCharacterList charList = GameObject.Instantiate(allCharacterList[i]) as BelviriaCharacterList;
+				BelviriaCharacterList charList = GameObject.Instantiate(allCharacterList[i]);
 				
 				if(charList == null)	return null;
 

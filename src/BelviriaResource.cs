@@ -295,6 +295,6 @@ public class BelviriaResource : BelviriaMonoBehaviour
     {
         // Loads from Resources/ScriptableObjects/TilePack/<id>. The as-cast yields null when the
         // asset is missing or of another type.
-        return Resources.Load("ScriptableObjects/TilePack/" + id, typeof(SOTilePack)) as SOTilePack;
+        return Resources.Load(HGC.RESOURCE_TILE_PATH + "/" + id, typeof(SOTilePack)) as SOTilePack;
     }
 }

@@ -147,7 +147,7 @@ public class MainMenu : BelviriaMonoBehaviour {
             BelviriaResource.instance.PlaySelectSFX();
         }
         // ExecuteQuit is paired with "Ok" and null with "Cancel", so cancelling does nothing more.
-        BelviriaDialogController.core.AddDialog(2, "Confirmation", "Are you sure you want to exit?", 2, ExecuteQuit, null, "Ok", "Cancel");
+        BelviriaDialogController.core.AddDialog(DialogType.Dialog_OkCancel, "Confirmation", "Are you sure you want to exit?", 2, ExecuteQuit, null, "Ok", "Cancel");
     }
 
     void ExecuteQuit()
@@ -229,7 +229,7 @@ public class MainMenu : BelviriaMonoBehaviour {
         if(BelviriaResource.instance != null) {
             BelviriaResource.instance.PlaySelectSFX();
         }
-        BelviriaDialogController.core.AddDialog(1, string.Empty, "Coming Soon !!");
+        BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Coming Soon !!");
     }
 
     public void OnTimeAttackTriggered()
@@ -237,7 +237,7 @@ public class MainMenu : BelviriaMonoBehaviour {
         if(BelviriaResource.instance != null) {
             BelviriaResource.instance.PlaySelectSFX();
         }
-        BelviriaDialogController.core.AddDialog(1, string.Empty, "Coming Soon !!");
+        BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Coming Soon !!");
     }
 
     public void OnPlusCoinTriggered()
@@ -336,7 +336,7 @@ public class MainMenu : BelviriaMonoBehaviour {
         if(!cond) {
             if(BelviriaGameData.shareButtonTriggered) {
                 BelviriaGameData.shareButtonTriggered = false;
-                BelviriaDialogController.core.AddDialog(1, string.Empty, "Thank you for Sharing !! ");
+                BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Thank you for Sharing !! ");
                 if(BelviriaResource.instance != null) {
                     BelviriaResource.instance.PlaySelectSFX();
                 }
@@ -371,7 +371,7 @@ public class MainMenu : BelviriaMonoBehaviour {
 
         RefreshAllCoinInfo();
 
-        BelviriaDialogController.core.AddDialog(1, string.Empty, "Thank you for watching\nYou have rewarded " + BelviriaGameData.WATCH_ADS_COIN_BONUS + " coins");
+        BelviriaDialogController.core.AddDialog(DialogType.Dialog_Ok, string.Empty, "Thank you for watching\nYou have rewarded " + BelviriaGameData.WATCH_ADS_COIN_BONUS + " coins");
 
         if(BelviriaResource.instance != null) {
             BelviriaResource.instance.PlaySE(BelviriaResource.instance.getCoinSfx);
@@ -414,7 +414,7 @@ public class MainMenu : BelviriaMonoBehaviour {
                             value = true;
                             // The notification opened here is closed again by CancelExitGame.
                             BelviriaServiceNotification.core.ActivateNotif();
-                            BelviriaDialogController.core.AddDialog(2, string.Empty, "Exit Game ?", 2, ExitGame, CancelExitGame);
+                            BelviriaDialogController.core.AddDialog(DialogType.Dialog_OkCancel, string.Empty, "Exit Game ?", 2, ExitGame, CancelExitGame);
                         }
                     }
                 }

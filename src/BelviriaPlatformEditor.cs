@@ -292,17 +292,17 @@ public class BelviriaPlatformEditor : MonoBehaviour
 
 				if (hit.collider != null) 
 				{
-					BelviriaPlatformTile hpt = hit.transform.GetComponent<BelviriaPlatformTile>();
+					BelviriaPlatformTile hitTile = hit.transform.GetComponent<BelviriaPlatformTile>();
 
-					if (hpt != null)
+					if (hitTile != null)
 					{
 						if (curActiveItem.tileType == 0)
 						{
-							BelviriaPlatformMgr.core.SpawnTileAt(curActiveItem.tileID, hpt.tileRow, hpt.tileCol);
+							BelviriaPlatformMgr.core.SpawnTileAt(curActiveItem.tileID, hitTile.tileRow, hitTile.tileCol);
 						}
 						else if (curActiveItem.tileType == 1)
 						{
-							BelviriaPlatformMgr.core.SpawnObjectAt(curActiveItem.tileID, hpt.tileRow, hpt.tileCol);
+							BelviriaPlatformMgr.core.SpawnObjectAt(curActiveItem.tileID, hitTile.tileRow, hitTile.tileCol);
 						}
 					}
 				}

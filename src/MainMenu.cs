@@ -397,7 +397,7 @@ public class MainMenu : BelviriaMonoBehaviour {
         // Escape is handled only when no dialog is queued, and never while fromGameplay is set.
         if (BelviriaDialogController.core != null && BelviriaDialogController.core.GetDialogLength() == 0) {
             if (Input.GetKeyUp(KeyCode.Escape) && !BelviriaGameData.fromGameplay) {
-                bool value = false;
+                bool exitPromptShown = false;
                 if (!BelviriaMenu.freezeEscapeBtn) {
                     // Order of precedence: the buy-chapter dialog, then the friend menu, then the
                     // newest entry in activeMenus, and finally the exit prompt.
@@ -411,7 +411,7 @@ public class MainMenu : BelviriaMonoBehaviour {
                             menu.Deactivate();
                         } else {
                             // Only the exit-prompt path plays the select sound here.
-                            value = true;
+                            exitPromptShown = true;
                             // The notification opened here is closed again by CancelExitGame.
                             BelviriaServiceNotification.core.ActivateNotif();
                             BelviriaDialogController.core.AddDialog(DialogType.Dialog_OkCancel, string.Empty, "Exit Game ?", 2, ExitGame, CancelExitGame);
@@ -419,7 +419,7 @@ public class MainMenu : BelviriaMonoBehaviour {
                     }
                 }
 
-                if (value == true) {
+                if (exitPromptShown == true) {
                     if (BelviriaResource.instance != null) {
                         BelviriaResource.instance.PlaySelectSFX();
                     }

@@ -38,8 +38,8 @@ public class BelviriaHelper : MonoBehaviour
 			IsShowing = true;
 		}
 
-		int l = images.Length;
-		for (int i = 0; i < l; i++)
+		int length = images.Length;
+		for (int i = 0; i < length; i++)
 		{
 			images[i].DOKill(false);
 			images[i].gameObject.SetActive(false);
